@@ -24,7 +24,8 @@ namespace CariImport
         {
             get
             {
-                _ServiceBilet = new SqlService(ConfigurationManager.ConnectionStrings["BILET"].ToString());
+                if (_ServiceBilet == null)
+                    _ServiceBilet = new SqlService(ConfigurationManager.ConnectionStrings["BILET"].ToString());
                 return _ServiceBilet;
             }
         }
@@ -32,7 +33,8 @@ namespace CariImport
         {
             get
             {
-                _ServiceCari = new SqlService(ConfigurationManager.ConnectionStrings["CARIHESAP"].ToString());
+                if (_ServiceCari == null)
+                    _ServiceCari = new SqlService(ConfigurationManager.ConnectionStrings["CARIHESAP"].ToString());
                 return _ServiceCari;
             }
         }
@@ -106,6 +108,7 @@ namespace CariImport
                             cs.SetParameter("@arkmancode",SqlDbType.NVarChar,50,ParameterDirection.Input,arkmancode),
                             cs.SetParameter("@invoicetype",SqlDbType.Int,0,ParameterDirection.Input,invoicetype),
                             cs.SetParameter("@invoicepassenger",SqlDbType.VarChar,1,ParameterDirection.Input,inovicepassenger),
+                            cs.SetParameter("@kredilimit",SqlDbType.Money,0,ParameterDirection.Input,kredilimit),
                             cs.SetParameter("@Return",SqlDbType.Int,0,ParameterDirection.Output,0)
                             };
                 var output = cs.ExecSProcRets("SP_SaveCard_Web", paramArray);
