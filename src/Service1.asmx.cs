@@ -245,7 +245,7 @@ namespace CariImport
                 cs.SetParameter("@BolumKodu",SqlDbType.NVarChar,50,ParameterDirection.Input,DBNull.Value),
                 cs.SetParameter("@XHyolu",SqlDbType.NVarChar,3,ParameterDirection.Input,DBNull.Value),
                 cs.SetParameter("@XBiletNo",SqlDbType.NVarChar,10,ParameterDirection.Input,DBNull.Value),
-                cs.SetParameter("@evrktip",SqlDbType.NVarChar,0,ParameterDirection.Output,0),
+                cs.SetParameter("@evrktip",SqlDbType.NVarChar,5,ParameterDirection.Output,0),
                 cs.SetParameter("@odemekod",SqlDbType.BigInt,0,ParameterDirection.Output,0),
                 cs.SetParameter("@recordid",SqlDbType.NVarChar,255,ParameterDirection.Output,DBNull.Value)
             };
@@ -615,7 +615,12 @@ namespace CariImport
                     for (int i = 0; i < _profilejson.profildata.Count; i++)
                     {
                         string column = "[" + _profilejson.profildata[i].fieldcode.Replace("]", "]]") + "]";
-                        if (i == 0)
+                        string type = _profilejson.profildata[i].fieldcode.Substring(0, 1);
+                        if (type != "S" && type != "B" && type != "M" && type != "D")
+                        {
+                            continue;
+                        }
+                        if (SqlTemplate.EndsWith(","))
                         {
                             SqlTemplate += column;
                         }
@@ -631,7 +636,7 @@ namespace CariImport
                         if (type == "S" || type == "B" || type == "M" || type == "D")
                         {
                             string paramName = "@p" + i;
-                            if (i == 0)
+                            if (SqlTemplate.EndsWith(","))
                             {
                                 SqlTemplate += paramName;
                             }
